@@ -1,0 +1,7 @@
+namespace SilverlightWCF.Web
+{
+    public partial class _Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
