@@ -1,4 +1,6 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using System.Net;
+using System.Net.Http;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using WCFServiceTestProject.MyServiceReference;
@@ -70,6 +72,31 @@ namespace WCFServiceTestProject
                 string message = client.ServiceCallTwo();
                 Assert.AreEqual("my first message to the server", message);
             }
+        }
+
+        [TestMethod]
+        public void DefaultPageServesForm()
+        {
+            using (HttpClient http = new HttpClient())
+            {
+                HttpResponseMessage response = http.GetAsync("http://localhost:11111/Default.aspx").Result;
+                Assert.AreEqual(HttpStatusCode.OK, response.StatusCode);
+                StringAssert.Contains(response.Content.ReadAsStringAsync().Result, "id=\"form1\"");
+            }
+        }
+
+        [TestMethod]
+        public void ServiceCallTwoWithoutSessionReturnsNull()
+        {
+            Assert.IsNull(CreateClient().ServiceCallTwo());
+        }
+
+        private static MyCoolServiceClient CreateClient()
+        {
+            CustomBinding binding = new CustomBinding();
+            binding.Elements.Add(new BinaryMessageEncodingBindingElement());
+            binding.Elements.Add(new HttpTransportBindingElement());
+            return new MyCoolServiceClient(binding, new EndpointAddress("http://localhost:11111/MyCoolService.svc"));
         }
     }
 }

@@ -1,0 +1,100 @@
+// Stand-in for what Mono's WCF hosting lacks: ASP.NET compatibility mode. On IIS, .svc requests
+// get the caller's ASP.NET session and operations see HttpContext.Current; under Mono, the .svc
+// handler does not ask for session state and operations run on WCF's own dispatcher thread. The
+// module below makes ASP.NET load the session for every handler, and the endpoint behavior hands
+// the request's HttpContext to the operation's thread.
+using System;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Configuration;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Web;
+using System.Web.SessionState;
+
+namespace SilverlightWCF.Web
+{
+    public class AspNetCompatibilityModule : IHttpModule
+    {
+        public void Init(HttpApplication application)
+        {
+            application.PostMapRequestHandler += delegate
+            {
+                HttpContext context = application.Context;
+                if (context.Handler != null && !(context.Handler is IRequiresSessionState))
+                    context.Handler = new SessionStateHandler(context.Handler);
+            };
+        }
+
+        public void Dispose()
+        {
+        }
+
+        class SessionStateHandler : IHttpHandler, IRequiresSessionState
+        {
+            readonly IHttpHandler handler;
+
+            public SessionStateHandler(IHttpHandler handler)
+            {
+                this.handler = handler;
+            }
+
+            public bool IsReusable
+            {
+                get { return false; }
+            }
+
+            public void ProcessRequest(HttpContext context)
+            {
+                handler.ProcessRequest(context);
+            }
+        }
+    }
+
+    public class AspNetCompatibilityBehavior : BehaviorExtensionElement, IEndpointBehavior
+    {
+        public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+        {
+            endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new HttpContextInspector());
+        }
+
+        public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+        {
+        }
+
+        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
+        {
+        }
+
+        public void Validate(ServiceEndpoint endpoint)
+        {
+        }
+
+        public override Type BehaviorType
+        {
+            get { return typeof(AspNetCompatibilityBehavior); }
+        }
+
+        protected override object CreateBehavior()
+        {
+            return new AspNetCompatibilityBehavior();
+        }
+
+        class HttpContextInspector : IDispatchMessageInspector
+        {
+            public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+            {
+                // Mono's RequestContext.Context.Source is the request's HttpContext; both are internal types.
+                object requestContext = OperationContext.Current.RequestContext;
+                object contextInfo = requestContext.GetType().GetProperty("Context").GetValue(requestContext, null);
+                HttpContext.Current = (HttpContext)contextInfo.GetType().GetProperty("Source").GetValue(contextInfo, null);
+                return null;
+            }
+
+            public void BeforeSendReply(ref Message reply, object correlationState)
+            {
+                HttpContext.Current = null;
+            }
+        }
+    }
+}
