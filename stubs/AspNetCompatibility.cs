@@ -2,7 +2,8 @@
 // get the caller's ASP.NET session and operations see HttpContext.Current; under Mono, the .svc
 // handler does not ask for session state and operations run on WCF's own dispatcher thread. The
 // module below makes ASP.NET load the session for every handler, and the endpoint behavior hands
-// the request's HttpContext to the operation's thread.
+// the request's HttpContext to the operation's thread. Both also see that a FaultException reaches
+// the client as that fault, with the HTTP status that the reply's HttpResponseMessageProperty sets.
 using System;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -23,6 +24,13 @@ namespace SilverlightWCF.Web
                 HttpContext context = application.Context;
                 if (context.Handler != null && !(context.Handler is IRequiresSessionState))
                     context.Handler = new SessionStateHandler(context.Handler);
+            };
+            // Mono sets 500 on a fault reply after it has applied the reply's HttpResponseMessageProperty.
+            application.PreSendRequestHeaders += delegate
+            {
+                object status = application.Context.Items[typeof(HttpResponseMessageProperty)];
+                if (status != null)
+                    application.Context.Response.StatusCode = (int)status;
             };
         }
 
@@ -56,6 +64,7 @@ namespace SilverlightWCF.Web
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
             endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new HttpContextInspector());
+            endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(new FaultExceptionHandler());
         }
 
         public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
@@ -93,7 +102,27 @@ namespace SilverlightWCF.Web
 
             public void BeforeSendReply(ref Message reply, object correlationState)
             {
+                // Keeps the status that earlier inspectors chose for the reply, for PreSendRequestHeaders.
+                if (reply.Properties.ContainsKey(HttpResponseMessageProperty.Name))
+                    HttpContext.Current.Items[typeof(HttpResponseMessageProperty)] = ((HttpResponseMessageProperty)reply.Properties[HttpResponseMessageProperty.Name]).StatusCode;
                 HttpContext.Current = null;
+            }
+        }
+
+        // Mono turns every exception of an operation, FaultException too, into an internal service fault.
+        // Its FaultException(string) has an empty fault code, which cannot be written: send Sender instead.
+        class FaultExceptionHandler : IErrorHandler
+        {
+            public bool HandleError(Exception error)
+            {
+                return false;
+            }
+
+            public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+            {
+                FaultException faultException = error as FaultException;
+                if (faultException != null)
+                    fault = Message.CreateMessage(version, new FaultCode("Sender"), faultException.Message, faultException.Action);
             }
         }
     }

@@ -88,15 +88,23 @@ namespace WCFServiceTestProject
         [TestMethod]
         public void ServiceCallTwoWithoutSessionReturnsNull()
         {
-            Assert.IsNull(CreateClient().ServiceCallTwo());
+            Assert.IsNull(new MyCoolServiceClient(ServiceBinding, ServiceAddress).ServiceCallTwo());
         }
 
-        private static MyCoolServiceClient CreateClient()
+        [TestMethod]
+        public void ThrowExceptionSendsFaultWithStatus200()
         {
-            CustomBinding binding = new CustomBinding();
-            binding.Elements.Add(new BinaryMessageEncodingBindingElement());
-            binding.Elements.Add(new HttpTransportBindingElement());
-            return new MyCoolServiceClient(binding, new EndpointAddress("http://localhost:11111/MyCoolService.svc"));
+            FaultException fault = Assert.ThrowsExactly<FaultException>(() => new MyCoolServiceClient(ServiceBinding, ServiceAddress).ThrowException());
+            Assert.AreEqual("this is my Exception", fault.Message);
+
+            IRequestChannel channel = new ChannelFactory<IRequestChannel>(ServiceBinding, ServiceAddress).CreateChannel();
+            channel.Open();
+            Message reply = channel.Request(Message.CreateMessage(MessageVersion.Soap12WSAddressing10, "urn:MyCoolService/ThrowException"));
+            Assert.IsTrue(reply.IsFault);
+            Assert.AreEqual(HttpStatusCode.OK, ((HttpResponseMessageProperty)reply.Properties[HttpResponseMessageProperty.Name]).StatusCode);
         }
+
+        private static readonly CustomBinding ServiceBinding = new CustomBinding(new BinaryMessageEncodingBindingElement(), new HttpTransportBindingElement());
+        private static readonly EndpointAddress ServiceAddress = new EndpointAddress("http://localhost:11111/MyCoolService.svc");
     }
 }
