@@ -4,7 +4,9 @@
 // module below makes ASP.NET load the session for every handler, and the endpoint behavior hands
 // the request's HttpContext to the operation's thread. Both also see that a FaultException reaches
 // the client as that fault, with the HTTP status that the reply's HttpResponseMessageProperty sets.
+// The module also stands in for Windows sign-in: every caller is signed in as the site's account.
 using System;
+using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
@@ -19,6 +21,11 @@ namespace SilverlightWCF.Web
     {
         public void Init(HttpApplication application)
         {
+            // Stand-in for Windows sign-in, which Mono lacks: every caller is signed in as the site's account.
+            application.AuthenticateRequest += delegate
+            {
+                application.Context.User = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+            };
             application.PostMapRequestHandler += delegate
             {
                 HttpContext context = application.Context;

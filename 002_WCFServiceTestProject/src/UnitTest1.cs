@@ -92,6 +92,12 @@ namespace WCFServiceTestProject
         }
 
         [TestMethod]
+        public void WhoAmIAfterImpersonateNamesTheSiteAccount()
+        {
+            Assert.AreEqual(System.Environment.UserName, new MyCoolServiceClient(ServiceBinding, ServiceAddress).WhoAmIAfterImpersonate());
+        }
+
+        [TestMethod]
         public void ThrowExceptionSendsFaultWithStatus200()
         {
             FaultException fault = Assert.ThrowsExactly<FaultException>(() => new MyCoolServiceClient(ServiceBinding, ServiceAddress).ThrowException());
