@@ -1,10 +1,10 @@
-// Stand-in for what Mono's WCF hosting lacks: ASP.NET compatibility mode. On IIS, .svc requests
-// get the caller's ASP.NET session and operations see HttpContext.Current; under Mono, the .svc
-// handler does not ask for session state and operations run on WCF's own dispatcher thread. The
-// module below makes ASP.NET load the session for every handler, and the endpoint behavior hands
-// the request's HttpContext to the operation's thread. Both also see that a FaultException reaches
-// the client as that fault, with the HTTP status that the reply's HttpResponseMessageProperty sets.
-// The module also stands in for Windows sign-in: every caller is signed in as the site's account.
+// Stand-in for what Mono's WCF hosting lacks and IIS gives the site:
+// - ASP.NET compatibility mode: Mono's .svc handler does not ask for session state, and operations
+//   run on WCF's own dispatcher thread without HttpContext.Current. The module makes ASP.NET load the
+//   session for every handler; the endpoint behavior hands the request's HttpContext to the operation.
+// - WCF's fault replies: a FaultException reaches the client as that fault, with the HTTP status that
+//   the reply's HttpResponseMessageProperty sets (Mono sends 500).
+// - Windows sign-in: the module signs every caller in as the account that the site runs under.
 using System;
 using System.Security.Principal;
 using System.ServiceModel;
