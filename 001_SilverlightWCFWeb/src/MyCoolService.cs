@@ -31,8 +31,10 @@ namespace SilverlightWCF.Web
         {
             // The cast only succeeds when the caller was authenticated with a Windows identity.
             WindowsIdentity identity = (WindowsIdentity)HttpContext.Current.User.Identity;
-            WindowsImpersonationContext ctx= identity.Impersonate();
-            return HttpContext.Current.User.Identity.Name;
+            using (WindowsImpersonationContext ctx= identity.Impersonate())
+            {
+                return HttpContext.Current.User.Identity.Name;
+            }
         }
 
         [OperationContract]
