@@ -45,7 +45,7 @@ namespace WCFServiceTestProject
 
             MyCoolServiceEndpoint = new EndpointAddress("http://localhost:11111/MyCoolService.svc");
 
-            MyCoolServiceClient client = new MyCoolServiceClient(binding, MyCoolServiceEndpoint);
+            using MyCoolServiceClient client = new MyCoolServiceClient(binding, MyCoolServiceEndpoint);
 
             // The reply's HTTP headers can only be read through OperationContext.Current inside
             // the scope that made the call.
@@ -88,22 +88,26 @@ namespace WCFServiceTestProject
         [TestMethod]
         public void ServiceCallTwoWithoutSessionReturnsNull()
         {
-            Assert.IsNull(new MyCoolServiceClient(ServiceBinding, ServiceAddress).ServiceCallTwo());
+            using MyCoolServiceClient client = new MyCoolServiceClient(ServiceBinding, ServiceAddress);
+            Assert.IsNull(client.ServiceCallTwo());
         }
 
         [TestMethod]
         public void WhoAmIAfterImpersonateNamesTheSiteAccount()
         {
-            Assert.AreEqual(System.Environment.UserName, new MyCoolServiceClient(ServiceBinding, ServiceAddress).WhoAmIAfterImpersonate());
+            using MyCoolServiceClient client = new MyCoolServiceClient(ServiceBinding, ServiceAddress);
+            Assert.AreEqual(System.Environment.UserName, client.WhoAmIAfterImpersonate());
         }
 
         [TestMethod]
         public void ThrowExceptionSendsFaultWithStatus200()
         {
-            FaultException fault = Assert.ThrowsExactly<FaultException>(() => new MyCoolServiceClient(ServiceBinding, ServiceAddress).ThrowException());
+            using MyCoolServiceClient client = new MyCoolServiceClient(ServiceBinding, ServiceAddress);
+            FaultException fault = Assert.ThrowsExactly<FaultException>(() => client.ThrowException());
             Assert.AreEqual("this is my Exception", fault.Message);
 
-            IRequestChannel channel = new ChannelFactory<IRequestChannel>(ServiceBinding, ServiceAddress).CreateChannel();
+            using ChannelFactory<IRequestChannel> factory = new ChannelFactory<IRequestChannel>(ServiceBinding, ServiceAddress);
+            IRequestChannel channel = factory.CreateChannel();
             channel.Open();
             Message reply = channel.Request(Message.CreateMessage(MessageVersion.Soap12WSAddressing10, "urn:MyCoolService/ThrowException"));
             Assert.IsTrue(reply.IsFault);
