@@ -17,10 +17,8 @@ namespace SilverlightWCF.Web
     {
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
-            SilverlightFaultMessageInspector inspector = new MyFaultBehavior.SilverlightFaultMessageInspector();
-
             // Every reply from this endpoint passes through the inspector before it is sent.
-            endpointDispatcher.DispatchRuntime.MessageInspectors.Add(inspector);
+            endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new SilverlightFaultMessageInspector());
         }
         #region IEndpointBehavior Members
 
